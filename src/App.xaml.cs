@@ -1,0 +1,9 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace iTunesCleanup
+{
+    public partial class App : Application
+    {
+    }
+}
