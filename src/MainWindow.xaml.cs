@@ -358,7 +358,7 @@ namespace iTunesCleanup
                     // to the UI dispatcher instead of being set directly.
                     Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
-                catch (IOException)
+                catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
                     // can't delete
                 }
@@ -374,7 +374,7 @@ namespace iTunesCleanup
                     percent = 100.0 * index / count;
                     Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
-                catch (IOException)
+                catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
                     // can't delete
                 }
@@ -595,7 +595,7 @@ namespace iTunesCleanup
                     percent = 100.0 * index / count;
                     Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
-                catch (IOException)
+                catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
                     // can't delete
                 }
