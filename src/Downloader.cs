@@ -203,6 +203,10 @@ namespace iTunesCleanup
             //  This contains the data to download
             List<AppleItem> ipswInfoList = JsonConvert.DeserializeObject<List<AppleItem>>(fileData);
             ipswInfoList = ipswInfoList.OrderBy(o => o.url).ToList();
+            if (ipswInfoList.Count == 0)
+            {
+                return;
+            }
 
             AppleItem previousReleaseObject = ipswInfoList[0];
             _releaseList.Add(previousReleaseObject);
@@ -245,8 +249,15 @@ namespace iTunesCleanup
 
         private void getUrlsList(string currentDevice, string currentVersion)
         {
-            getIpswInfo(currentVersion);
-            jsonConvertIpswInfo();
+            if (getIpswInfo(currentVersion))
+            {
+                jsonConvertIpswInfo();
+            }
+            else
+            {
+                // The last fetched file belongs to another version, so nothing is listed.
+                _releaseList.Clear();
+            }
             collectFilesToDownload(currentDevice);
             _mainWindow._lstVwDownloadFiles.ItemsSource = _downloadList;
         }
@@ -255,7 +266,7 @@ namespace iTunesCleanup
 
         public void _cmbBoxDevice_SelectionChanged()
         {
-            if (_mainWindow._cmbBoxVersion != null)
+            if (_mainWindow._cmbBoxVersion.SelectedValue != null)
             {
                 string value = _mainWindow._cmbBoxDevice.SelectedValue.ToString();
                 string version = _mainWindow._cmbBoxVersion.SelectedValue.ToString();
