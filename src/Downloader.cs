@@ -37,6 +37,7 @@ namespace iTunesCleanup
         private bool _downloadDone = false;
         private bool _downloadingSetOfFiles = false;
         private bool _cancelDownload = false;
+        private bool _downloadFailed = false;
         private string _iPadFolder = "\\Roaming\\Apple Computer\\iTunes\\iPad Software Updates";
         private string _iPhoneFolder = "\\Roaming\\Apple Computer\\iTunes\\iPhone Software Updates";
         private int _currentDownloadIndex = 0;
@@ -315,6 +316,10 @@ namespace iTunesCleanup
         private void DownloadFile(string URL, string fileName)
         {
 
+            if (_WebClient != null)
+            {
+                _WebClient.Dispose();
+            }
             _WebClient = new WebClient();
             _WebClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(DownloadProgressChanged);
             _WebClient.DownloadFileCompleted += new AsyncCompletedEventHandler(DownloadFileCompleted);
@@ -336,11 +341,12 @@ namespace iTunesCleanup
         {
             // Update the progress percentage and the downloaded size of the current file
             int percentDone = e.ProgressPercentage;
+            int downloadIndex = _currentDownloadIndex;
 
             _mainWindow.Dispatcher.BeginInvoke(new Action(() =>
             {
                 _circularProgress.circularProgress(percentDone);
-                _downloadList[_currentDownloadIndex].setDownloadProgress(e.BytesReceived);
+                _downloadList[downloadIndex].setDownloadProgress(e.BytesReceived);
             }));
         }
         private static Mutex _mutex = new Mutex();
@@ -351,6 +357,10 @@ namespace iTunesCleanup
                 if (e.Cancelled)
                 {
                     _cancelDownload = true;
+                }
+                else if (e.Error != null)
+                {
+                    _downloadFailed = true;
                 }
 
                 _downloadDone = true;
@@ -480,7 +490,19 @@ namespace iTunesCleanup
 
 
                 // Get Ready for the next download
-                downloadCount++;
+                if (_downloadFailed == true)
+                {
+                    string failedFilename = _downloadList[index].filename;
+                    _mainWindow.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        _mainWindow._lblError.Content = "Error: Failed To Download " + failedFilename;
+                    }));
+                    _downloadFailed = false;
+                }
+                else
+                {
+                    downloadCount++;
+                }
                 NotDoneDownloading = true;
             }
 
