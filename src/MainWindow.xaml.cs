@@ -152,13 +152,13 @@ namespace iTunesCleanup
 
             _pathUsersAppData = path;
 
-            // Major version 6 and above puts Documents directly under the profile folder, which is
-            // the parent of AppData.
+            // Major version 6 and above puts AppData directly under the profile folder. Documents
+            // is asked of the system, as it may be redirected away from the profile.
             if (Environment.OSVersion.Version.Major >= 6)
             {
                 // Going one level above AppData gives the user profile folder.
                 path = Directory.GetParent(path).ToString();
-                _pathUsersDocument = path + "\\Documents"; ;
+                _pathUsersDocument = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             }
 
             return path;
