@@ -52,7 +52,7 @@ namespace iTunesCleanup
         public void circularProgress(double x, double y, double radius,
                                      double percentDone)
         {
-            Vector v1 = new Vector(x, y);
+            Vector center = new Vector(x, y);
 
             double end;
             if (percentDone < 0)
@@ -81,7 +81,7 @@ namespace iTunesCleanup
             else
                 lblPercent.SetValue(Canvas.LeftProperty, (double)(x - 14));
             lblPercent.SetValue(Canvas.TopProperty, (double)(y - 15));
-            DrawArc(ref thePath, v1, radius, degToRad(0), degToRad(end));
+            DrawArc(ref thePath, center, radius, degToRad(0), degToRad(end));
 
         }
 

@@ -45,8 +45,8 @@ namespace iTunesCleanup
 
         public int _daysRemainingInLicense = 0;
 
-        private delegate void CircularProgressBar(double percent);
-        private delegate void LabelBytesDisplay(int element);
+        private delegate void CircularProgressDisplay(double percent);
+        private delegate void LabelBytesDisplay(int actionCategory);
 
 
         public MainWindow()
@@ -356,7 +356,7 @@ namespace iTunesCleanup
                     percent = 100.0 * index / count;
                     // This runs on a Task.Run worker thread, so the progress bar update is posted
                     // to the UI dispatcher instead of being set directly.
-                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
+                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressDisplay(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
                 catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
@@ -372,7 +372,7 @@ namespace iTunesCleanup
                     index++;
                     Directory.Delete(directory);
                     percent = 100.0 * index / count;
-                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
+                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressDisplay(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
                 catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
@@ -474,14 +474,14 @@ namespace iTunesCleanup
         /// The comparison ignores case. The name must be strictly longer than the extension, so a
         /// file named exactly ".log" does not match.
         /// </summary>
-        bool matchExtension(string one, string extension)
+        bool matchExtension(string fileName, string extension)
         {
             int extensionLength = extension.Length;
 
-            if (extensionLength >= one.Length)
+            if (extensionLength >= fileName.Length)
                 return false;
 
-            string fileExtension = one.Substring(one.Length - extensionLength);
+            string fileExtension = fileName.Substring(fileName.Length - extensionLength);
 
             if (fileExtension.ToLower() == extension.ToLower())
             {
@@ -593,7 +593,7 @@ namespace iTunesCleanup
                     File.Delete(filePath);
                     // For example, with 4 files the bar shows 25, 50, 75 and 100.
                     percent = 100.0 * index / count;
-                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressBar(_circularProgressbars[progressBarIndex].circularProgress), percent);
+                    Application.Current.Dispatcher.BeginInvoke(new CircularProgressDisplay(_circularProgressbars[progressBarIndex].circularProgress), percent);
                 }
                 catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
                 {
