@@ -78,13 +78,12 @@ namespace iTunesCleanup
         private string createFilenameFromURL(string url)
         {
             string[] output = url.Split('/');
-            int index = output.Length;
-            return output[index - 1];
+            return output[output.Length - 1];
         }
 
         private string byteToUnitizedStringValue(Int64 byteCount)
         {
-            Int64 oneGB = (Int64)(1024 * 1024) * 1024;
+            Int64 oneGB = 1024 * 1024 * 1024;
             Int64 oneMB = (1024 * 1024);
             Int64 oneKB = 1024;
             double storageValue;
@@ -92,22 +91,22 @@ namespace iTunesCleanup
 
             if (byteCount >= oneGB)
             {
-                storageValue = (double)byteCount / (double)oneGB;
+                storageValue = (double)byteCount / oneGB;
                 units = "GB";
             }
             else if (byteCount >= oneMB)
             {
-                storageValue = (double)byteCount / (double)oneMB;
+                storageValue = (double)byteCount / oneMB;
                 units = "MB";
             }
             else if (byteCount >= oneKB)
             {
-                storageValue = (double)byteCount / (double)oneKB;
+                storageValue = (double)byteCount / oneKB;
                 units = "KB";
             }
             else
             {
-                storageValue = (double)byteCount;
+                storageValue = byteCount;
                 units = "B";
             }
 

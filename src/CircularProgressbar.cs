@@ -75,12 +75,12 @@ namespace iTunesCleanup
             // Shifts the label further left as the digit count grows, so the text stays roughly
             // centred on x.
             if (percent >= 100)
-                lblPercent.SetValue(Canvas.LeftProperty, (double)(x - 22));
+                lblPercent.SetValue(Canvas.LeftProperty, x - 22);
             else if (percent > 9)
-                lblPercent.SetValue(Canvas.LeftProperty, (double)(x - 18));
+                lblPercent.SetValue(Canvas.LeftProperty, x - 18);
             else
-                lblPercent.SetValue(Canvas.LeftProperty, (double)(x - 14));
-            lblPercent.SetValue(Canvas.TopProperty, (double)(y - 15));
+                lblPercent.SetValue(Canvas.LeftProperty, x - 14);
+            lblPercent.SetValue(Canvas.TopProperty, y - 15);
             DrawArc(ref thePath, center, radius, degToRad(0), degToRad(end));
 
         }
@@ -148,8 +148,7 @@ namespace iTunesCleanup
 
         private double degToRad(double degrees)
         {
-            double degToRad = degrees * Math.PI / 180;
-            return degToRad;
+            return degrees * Math.PI / 180;
         }
     }
 }

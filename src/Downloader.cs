@@ -69,7 +69,6 @@ namespace iTunesCleanup
         //
         private void initialize()
         {
-            CircularProgressbar circularProgress = new CircularProgressbar();
             _circularProgress.addToCanvas(ref _mainWindow._downloaderCanvas, 760, 40);
             _circularProgress.initializeLabel();
         }
@@ -387,8 +386,7 @@ namespace iTunesCleanup
         private string createFilenameFromURL(string url)
         {
             string[] output = url.Split('/');
-            int index = output.Length;
-            return output[index - 1];
+            return output[output.Length - 1];
         }
 
 
@@ -397,7 +395,6 @@ namespace iTunesCleanup
             string outputFilename;
             string sourceURL;
             Boolean NotDoneDownloading = true;
-            string[] incrementalFileSizes = { "50MB.zip", "20MB.zip", "10MB.zip" };
             string rootDirectory = _rootDownloadDirectory;
 
             // Figure out total number of files to download first so that we can show

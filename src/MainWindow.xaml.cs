@@ -915,7 +915,7 @@ namespace iTunesCleanup
             }
             else
             {
-                _borderDownloader.Visibility = Visibility.Hidden; ;
+                _borderDownloader.Visibility = Visibility.Hidden;
             }
         }
 
